@@ -3,6 +3,9 @@ using System.Collections;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using CdCreator;
+using CD_Creator;
+using AtariST.CDCreator;
 
 public class BurnCdForm : Form
 {

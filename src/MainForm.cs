@@ -3,6 +3,10 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
+using CdCreator;
+using CD_Creator;
+using AtariST.CDCreator;
+using Atari;
 
 using System.Runtime.Serialization.Formatters.Binary;
 

@@ -1,4 +1,7 @@
 using System.IO;
+using AtariST.CDCreator;
+using CdCreator;
+using CD_Creator;
 using System.Text;
 
 namespace Atari

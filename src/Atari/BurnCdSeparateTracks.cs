@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using AtariST.CDCreator;
+using CdCreator;
+using CD_Creator;
 
 namespace Atari
 {

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using AtariST.CDCreator;
+using CD_Creator;
 
 namespace Atari
 {
@@ -23,10 +25,10 @@ namespace Atari
 
 			// check signature
 			uint signature = Utils.ToUInt(header, 28);
-			// The 32-byte minimum covers the 4-byte value at offset 28. Only 0x4A414752 there is
-			// accepted. Every other value returns false.
+			// The 32-byte minimum covers the 4-byte value at offset 28. A JAGL or JAGR signature
+			// there marks a Jaguar Server file, not a GEMDOS one.
 			if (signature == 0x4A41474C) return false;
-			if (signature != 0x4A414752) return false;
+			if (signature == 0x4A414752) return false;
 			
 			// Ok it slooks like a file...
 			return true;

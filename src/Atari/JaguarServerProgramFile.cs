@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using AtariST.CDCreator;
+using CD_Creator;
 
 namespace Atari
 {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
+using CD_Creator;
 
 namespace CdCreator 
 {

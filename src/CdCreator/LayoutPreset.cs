@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using CD_Creator;
 using System.Windows.Forms;
 
 namespace CdCreator {

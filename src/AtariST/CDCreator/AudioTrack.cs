@@ -2,6 +2,7 @@ namespace AtariST.CDCreator
 {
 	using System;
   using System.Windows.Forms;
+  using CD_Creator;
 
   /// <summary>
 	/// Summary description for AudioTrack.
@@ -34,10 +35,10 @@ namespace AtariST.CDCreator
       get{
         string ApplicationPath = Application.StartupPath;
 
-        // Names without a colon are taken relative to the application folder, as in ProgramFile.
+        // Names that are not rooted are taken relative to the application folder, as in ProgramFile.
         string fileNameComplete = m_fileName;
         //Relative path is given, it shall be appended to the absolute application path
-        if ( fileNameComplete.IndexOf(":") == -1 )
+        if ( !System.IO.Path.IsPathRooted(fileNameComplete) )
         {
           fileNameComplete = ApplicationPath + "\\" + fileNameComplete;
         }

@@ -3,6 +3,9 @@ namespace AtariST.CDCreator
 	using System;
 	using System.Text;
 	using System.IO;
+	using CdCreator;
+	using CD_Creator;
+	using Atari;
 	/// <summary>
 	/// Summary description for BurnCD.
 	/// </summary>

@@ -46,7 +46,7 @@ namespace AtariST.CDCreator
 
         string fileNameComplete = m_fileName;
         //Relative path is given, it shall be appended to the absolute application path
-        if ( fileNameComplete.IndexOf(":") == -1 )
+        if ( !Path.IsPathRooted(fileNameComplete) )
         {
           fileNameComplete = ApplicationPath + "\\" + fileNameComplete;
         }
@@ -104,7 +104,7 @@ namespace AtariST.CDCreator
 
       string fileNameComplete = m_fileName;
       //Relative path is given, it shall be appended to the absolute application path
-      if ( fileNameComplete.IndexOf(":") == -1 )
+      if ( !Path.IsPathRooted(fileNameComplete) )
       {
         fileNameComplete = ApplicationPath + "\\" + fileNameComplete;
       }

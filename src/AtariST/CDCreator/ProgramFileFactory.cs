@@ -3,6 +3,7 @@ namespace AtariST.CDCreator
 	using System;
 	using System.IO;
   using System.Windows.Forms;
+  using Atari;
 
 	/// <summary>
 	/// Summary description for ProgramFileFactory.
@@ -34,7 +35,7 @@ namespace AtariST.CDCreator
 
       // Relative names are resolved before the header is read, but fileNameCut keeps the relative
       // form.
-      if ( fileName.IndexOf(":") == -1 )
+      if ( !Path.IsPathRooted(fileName) )
       {
         //Relative path is given, it shall be appended to the absolute application path
         fileName = ApplicationPath + "\\" + fileName;
