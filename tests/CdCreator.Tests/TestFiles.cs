@@ -14,11 +14,14 @@ namespace CdCreator.Tests
 	static class TestFiles
 	{
 		static readonly string m_folder = Path.Combine(Path.GetTempPath(), "CdCreator.Tests." + Guid.NewGuid().ToString("N"));
+		static int m_count = 0;
 
+		/// <summary>Each file gets a folder of its own: GetRawData leaves its file open.</summary>
 		public static string Write(string name, byte[] data)
 		{
-			Directory.CreateDirectory(m_folder);
-			string path = Path.Combine(m_folder, name);
+			string folder = Path.Combine(m_folder, (++m_count).ToString());
+			Directory.CreateDirectory(folder);
+			string path = Path.Combine(folder, name);
 			File.WriteAllBytes(path, data);
 			return path;
 		}
