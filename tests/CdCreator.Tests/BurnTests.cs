@@ -39,7 +39,10 @@ namespace CdCreator.Tests
 			layout.AudioTracks.Add(new AudioTrack("default.wav"));
 			layout.BootFile = ProgramFileFactory.CreateProgramFile("cdk_0_2.abs");
 			layout.BootFile.LoadAddress = 0x8000;
-			layout.ProgramFiles.Add(ProgramFileFactory.CreateProgramFile(TestFiles.Write("plain.bin", TestFiles.Block(10))));
+			// A raw file's addresses may be edited in the main window.
+			ProgramFile plain = ProgramFileFactory.CreateProgramFile(TestFiles.Write("plain.bin", TestFiles.Block(10)));
+			plain.RunAddress = 0x4010;
+			layout.ProgramFiles.Add(plain);
 			layout.ProgramFiles.Add(ProgramFileFactory.CreateProgramFile(TestFiles.Write("server.jag",
 				TestFiles.Block(62, 0, (ushort)0x601A, 28, "JAGR", 32, (ushort)2, 34, 0x802000u, 38, 0u))));
 
@@ -93,7 +96,7 @@ namespace CdCreator.Tests
 		/// <summary>The data mover's parameters after its 36 bytes of code: destination, start, length in longs plus one.</summary>
 		static byte[] MoverParameters()
 		{
-			return Concat(Long(0x4000), Long(0x4000), Long(12 / 4 + 1));
+			return Concat(Long(0x4000), Long(0x4010), Long(12 / 4 + 1));
 		}
 
 		static readonly byte[] m_plainData = Concat(TestFiles.Block(10), new byte[2]);
