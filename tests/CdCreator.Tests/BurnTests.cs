@@ -100,7 +100,7 @@ namespace CdCreator.Tests
 		}
 
 		static readonly byte[] m_plainData = Concat(TestFiles.Block(10), new byte[2]);
-		static readonly byte[] m_serverData = Concat(TestFiles.Slice(TestFiles.Block(62), 42, 20));
+		static readonly byte[] m_serverData = TestFiles.Slice(TestFiles.Block(62), 42, 20);
 
 		[Fact]
 		public void AtriFormatWritesEachProgramBetweenHeaderAndTailer()
