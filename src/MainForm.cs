@@ -215,7 +215,7 @@ public class MainForm : System.Windows.Forms.Form
 		// mnuFileExit
 		// 
 		this.mnuFileExit.Index = 5;
-		this.mnuFileExit.Shortcut = System.Windows.Forms.Shortcut.CtrlX;
+		this.mnuFileExit.Shortcut = System.Windows.Forms.Shortcut.AltF4;
 		this.mnuFileExit.Text = "E&xit";
 		this.mnuFileExit.Click += new System.EventHandler(this.mnuFileExit_Click);
 		// 
@@ -1130,10 +1130,16 @@ public class MainForm : System.Windows.Forms.Form
 		try
 		{
 			Stream fileStream =  File.Open(fileName, FileMode.Create);
-			BinaryFormatter converter = new BinaryFormatter();
-			converter.Serialize(fileStream, m_cdLayout);
-			fileStream.Flush();
-			fileStream.Close();
+			try
+			{
+				BinaryFormatter converter = new BinaryFormatter();
+				converter.Serialize(fileStream, m_cdLayout);
+				fileStream.Flush();
+			}
+			finally
+			{
+				fileStream.Close();
+			}
 			m_isChanged = false;
 			m_layoutFile = fileName;
 		}
@@ -1177,10 +1183,18 @@ public class MainForm : System.Windows.Forms.Form
 		try
 		{
 			Stream fileStream =  File.Open(fileName, FileMode.Open);
-			BinaryFormatter converter = new BinaryFormatter();
+			CdLayout cdLayout;
+			try
+			{
+				BinaryFormatter converter = new BinaryFormatter();
+				converter.Binder = new CdLayout.LayoutBinder();
 
-			CdLayout cdLayout = (CdLayout) converter.Deserialize(fileStream);
-			fileStream.Close();
+				cdLayout = (CdLayout) converter.Deserialize(fileStream);
+			}
+			finally
+			{
+				fileStream.Close();
+			}
 
 			m_cdLayout = cdLayout;
 			m_isChanged = false;
@@ -1229,6 +1243,7 @@ public class MainForm : System.Windows.Forms.Form
 		}
 
 		m_cdLayout.TrackFormat = preset.TrackFormat;
+		m_isChanged = true;
 
 		if (preset.MayEdit == true)
 		{
@@ -1269,6 +1284,9 @@ public class MainForm : System.Windows.Forms.Form
 		if (cmbTrackFormat.SelectedIndex == -1)
 			return;
 			
+		// FillBootTrack selects the layout's own format, which is no change.
+		if (m_cdLayout.TrackFormat != (CdLayout.TrackFormatEnum) cmbTrackFormat.SelectedIndex)
+			m_isChanged = true;
 		m_cdLayout.TrackFormat = (CdLayout.TrackFormatEnum) cmbTrackFormat.SelectedIndex;
 		
 		if (m_cdLayout.TrackFormat == CdLayout.TrackFormatEnum.CDK1)

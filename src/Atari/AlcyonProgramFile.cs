@@ -73,6 +73,7 @@ namespace Atari
 			// past the file's end stay zero.
 			stream.Read(header, 0, header.Length);
 			stream.Read(data, 0, (int)Length);
+			stream.Close();
 
 			return data;
 		}

@@ -79,6 +79,7 @@ namespace Atari
 			// For 0x100, it moves 0xB8 forward.
 			stream.Seek(symtabSize-header.Length, SeekOrigin.Current);
 			stream.Read(data, 0, (int)Length);
+			stream.Close();
 
 			return data;
 		}

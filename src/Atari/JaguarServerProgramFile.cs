@@ -99,6 +99,7 @@ namespace Atari
 			// read entire data block; the ProgramFile.Length is such that it 
 			// should be 4 byte aligned
 			stream.Read(data, 0, (int)Length);
+			stream.Close();
 		
 			return data;
 		}

@@ -73,6 +73,7 @@ namespace Atari
 			byte[] data = new byte[dataLen];
 			FileStream stream = OpenFileStream();
 			stream.Read(data, 0, (int)dataLen);
+			stream.Close();
 			return data;
 		}
 	}

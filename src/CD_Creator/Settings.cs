@@ -89,17 +89,22 @@ namespace CD_Creator
 			Stream stream = File.Open(m_fileName, System.IO.FileMode.Open);
 			BinaryReader reader = new BinaryReader(stream);
 
-			// Fields are read in exactly the order SaveSettings writes them, with no tags or
-			// version, so any change to one method must be mirrored in the other.
-			m_tempPath = ReadString(reader);
-			m_prependWord = reader.ReadBoolean();
-			m_device = ReadString(reader);
-			m_showAllDevices = reader.ReadBoolean();
-			m_burnSpeed = reader.ReadInt32();
-			m_allowAddressEdit = reader.ReadBoolean();
-			m_showStartupDialog = reader.ReadBoolean();
-
-			stream.Close();
+			try
+			{
+				// Fields are read in exactly the order SaveSettings writes them, with no tags or
+				// version, so any change to one method must be mirrored in the other.
+				m_tempPath = ReadString(reader);
+				m_prependWord = reader.ReadBoolean();
+				m_device = ReadString(reader);
+				m_showAllDevices = reader.ReadBoolean();
+				m_burnSpeed = reader.ReadInt32();
+				m_allowAddressEdit = reader.ReadBoolean();
+				m_showStartupDialog = reader.ReadBoolean();
+			}
+			finally
+			{
+				stream.Close();
+			}
 		}
 
 		static public void SaveSettings()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Runtime.Serialization;
 using AtariST.CDCreator;
 
 namespace CdCreator {
@@ -171,6 +172,29 @@ namespace CdCreator {
                 // up here.
                 default:
                     return "Unsupported track format";
+            }
+        }
+
+        /// <summary>
+        /// Lets a layout file bring in only the types of this program and the lists that hold
+        /// them; any other type stops the file from opening.
+        /// </summary>
+        public class LayoutBinder : SerializationBinder {
+            /// <summary>
+            /// Returns the type named in the layout file.
+            /// </summary>
+            /// <param name="assemblyName">The assembly named in the file.</param>
+            /// <param name="typeName">The type named in the file.</param>
+            /// <returns>The type of this program, or ArrayList.</returns>
+            public override Type BindToType(string assemblyName, string typeName) {
+                Type type = typeof(CdLayout).Assembly.GetType(typeName);
+                if (type == null && typeName == typeof(ArrayList).FullName) {
+                    type = typeof(ArrayList);
+                }
+                if (type == null) {
+                    throw new SerializationException("A Jaguar CD layout cannot hold " + typeName + ".");
+                }
+                return type;
             }
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using CD_Creator;
 
@@ -145,53 +146,45 @@ namespace CdCreator
             StreamReader error = process.StandardError;
             StreamReader output = process.StandardOutput;
 
-            // Each pass reads at most one line from each stream, alternating between them, so
-            // neither redirected pipe is left unread. The loop continues only while one of them
-            // has data ready when it is checked.
-            do{
-                string line;
-                // Error output is read and thrown away here; it is not passed to m_errorOutput.
-                if (error.Peek()!=-1){
-                    line=error.ReadLine();
-                }
+            // Error output is read to its end beside standard output, so neither pipe fills up while
+            // the other is waited on; it is thrown away here, not passed to m_errorOutput. Standard
+            // output is read line by line until the scan ends.
+            error.ReadToEndAsync();
+            string line;
+            while ((line = output.ReadLine()) != null) {
+                int pos = -1;
 
-                if (output.Peek() != -1) {
-                    line=output.ReadLine();
-                    if (line != null) {
-                        int pos = -1;
-
-                        // With showAll, lines containing "*" and the "HOST ADAPTOR" header are
-                        // skipped, and any other line with a tab is taken as a device. Without it,
-                        // only lines containing "CD-ROM" are taken.
-                        if (showAll) {
-                            if (line.IndexOf("*") != -1) {
-                                pos = -1;
-                            } else if (line.IndexOf("HOST ADAPTOR") != -1) {
-                                pos = -1;
-                            } else {
-                                pos = line.IndexOf("\t");
-                            }
-                        } else {
-                            pos = line.IndexOf("CD-ROM");
-                        }
-
-                        // its worth checking the current line.
-                        if (pos != -1) {
-                            CdDevice cd = new CdDevice();
-                            // This assumes the scanbus layout "\t0,1,0\t  1) ...": the 5
-                            // characters after the leading tab give the id "0,1,0", and everything
-                            // after the first 12 characters is the description. A matched line
-                            // shorter than 12 characters throws ArgumentOutOfRangeException.
-                            cd.Device = line.Substring(1, 5);
-                            cd.Description = line.Remove(0, 12);
-                            devices.Add(cd);
-                        }
+                // With showAll, lines containing "*" and the "HOST ADAPTOR" header are
+                // skipped, and any other line with a tab is taken as a device. Without it,
+                // only lines containing "CD-ROM" are taken.
+                if (showAll) {
+                    if (line.IndexOf("*") != -1) {
+                        pos = -1;
+                    } else if (line.IndexOf("HOST ADAPTOR") != -1) {
+                        pos = -1;
+                    } else {
+                        pos = line.IndexOf("\t");
                     }
+                } else {
+                    pos = line.IndexOf("CD-ROM");
                 }
-            } while (error.Peek() != -1 || output.Peek() != -1) ;
+
+                // its worth checking the current line.
+                if (pos != -1) {
+                    CdDevice cd = new CdDevice();
+                    // This assumes the scanbus layout "\t0,1,0\t  1) ...": the 5
+                    // characters after the leading tab give the id "0,1,0", and everything
+                    // after the first 12 characters is the description. A matched line
+                    // shorter than 12 characters throws ArgumentOutOfRangeException.
+                    cd.Device = line.Substring(1, 5);
+                    cd.Description = line.Remove(0, 12);
+                    devices.Add(cd);
+                }
+            }
             // The exit code of the scan is ignored; a failed scan just gives an empty or partial
             // list.
             process.WaitForExit();
+            process.Close();
                         
             return devices;
         }
@@ -301,28 +294,30 @@ namespace CdCreator
             StreamReader error = process.StandardError;
             StreamReader output = process.StandardOutput;
 
-            do{
-                string line;
-                if (error.Peek()!=-1){
-                    line=error.ReadLine();
-                    // The delegates run on the thread that called SendCommand; when a delegate is
-                    // null, its lines are dropped.
-                    if (line != null && m_errorOutput != null) {
-                        m_errorOutput(line);
-                    }
+            // Error output is read to its end beside standard output, so neither pipe fills up while
+            // the other is waited on; its lines are passed on once standard output has ended. The
+            // delegates run on the thread that called SendCommand; when a delegate is null, its
+            // lines are dropped.
+            Task<string> errorText = error.ReadToEndAsync();
+            string line;
+            while ((line = output.ReadLine()) != null) {
+                if (m_standardOutput != null) {
+                    m_standardOutput(line);
                 }
-                if (output.Peek()!=-1){
-                    line=output.ReadLine();
-                    if (line != null && m_standardOutput != null) {
-                        m_standardOutput(line);
-                    }
+            }
+            StringReader errorLines = new StringReader(errorText.Result);
+            while ((line = errorLines.ReadLine()) != null) {
+                if (m_errorOutput != null) {
+                    m_errorOutput(line);
                 }
-            } while (error.Peek()!=-1 || output.Peek()!=-1);
+            }
             process.WaitForExit();
+            int exitCode = process.ExitCode;
+            process.Close();
                         
             // 0 is also what test mode returns, so callers cannot tell a skipped command from a
             // successful one.
-            return process.ExitCode;
+            return exitCode;
         }
 
         /// <summary>

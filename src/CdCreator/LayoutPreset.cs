@@ -97,43 +97,46 @@ namespace CdCreator {
             StreamReader presetFile = new StreamReader(m_fileName);
             string line;
             ArrayList presets = new ArrayList();
-            do {
-                line = presetFile.ReadLine();
-                if (line != null) {
-                    // A line starting with "//" is skipped, "//" later in a line cuts off the
-                    // rest, and -1 means the whole line is used.
-                    int pos = line.IndexOf("//");
+            try {
+                do {
+                    line = presetFile.ReadLine();
+                    if (line != null) {
+                        // A line starting with "//" is skipped, "//" later in a line cuts off the
+                        // rest, and -1 means the whole line is used.
+                        int pos = line.IndexOf("//");
 
-                    if (pos != 0) {
-                        // there is no comment at the beginning
-                        // so this line is valid and should be used.
-                        if (pos > 0) {
-                            line = line.Substring(0, pos);
-                        }
+                        if (pos != 0) {
+                            // there is no comment at the beginning
+                            // so this line is valid and should be used.
+                            if (pos > 0) {
+                                line = line.Substring(0, pos);
+                            }
 
-                        // Names and file names cannot contain commas. Lines that do not split into
-                        // exactly five fields, blank lines included, are ignored without a
-                        // message. Example: "My game, boot.bin, 4000, 2, false".
-                        string[] values = line.Split(',');
+                            // Names and file names cannot contain commas. Lines that do not split into
+                            // exactly five fields, blank lines included, are ignored without a
+                            // message. Example: "My game, boot.bin, 4000, 2, false".
+                            string[] values = line.Split(',');
 
-                        if (values.Length == 5) {
-                            LayoutPreset p = new LayoutPreset();
-                            p.PresetName=values[0].Trim();
-                            p.BootFileName=values[1].Trim();
-                            p.LoadAddress=Utils.ParseHex(values[2].Trim());
-                            // The format field is cast without range checks, so for example 7
-                            // loads as an unknown format. int.Parse and bool.Parse accept
-                            // surrounding spaces, but a non-numeric or non-boolean value throws
-                            // FormatException out of LoadPresets.
-                            p.TrackFormat=(CdLayout.TrackFormatEnum) int.Parse((values[3]));
-                            p.MayEdit = bool.Parse(values[4]);
+                            if (values.Length == 5) {
+                                LayoutPreset p = new LayoutPreset();
+                                p.PresetName=values[0].Trim();
+                                p.BootFileName=values[1].Trim();
+                                p.LoadAddress=Utils.ParseHex(values[2].Trim());
+                                // The format field is cast without range checks, so for example 7
+                                // loads as an unknown format. int.Parse and bool.Parse accept
+                                // surrounding spaces, but a non-numeric or non-boolean value throws
+                                // FormatException out of LoadPresets.
+                                p.TrackFormat=(CdLayout.TrackFormatEnum) int.Parse((values[3]));
+                                p.MayEdit = bool.Parse(values[4]);
 
-                            presets.Add(p);
+                                presets.Add(p);
+                            }
                         }
                     }
-                }
-            } while (line != null);
-            presetFile.Close();
+                } while (line != null);
+            } finally {
+                presetFile.Close();
+            }
 
             // The array keeps the order of the lines in the file.
             LayoutPreset[] res = new LayoutPreset[presets.Count];

@@ -29,9 +29,14 @@ class Program
 		{
 			if (arg == "-scanbus")
 			{
+				// The transport is named on standard error; each target takes a moment to answer.
+				Console.Error.WriteLine("scsidev: 'stand-in'");
 				Console.WriteLine("scsibus0:");
 				foreach (string line in Bus)
+				{
+					System.Threading.Thread.Sleep(50);
 					Console.WriteLine(line);
+				}
 				return 0;
 			}
 			if (arg.StartsWith("dev=")) device = arg.Substring(4);

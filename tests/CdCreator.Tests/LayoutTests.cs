@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using Xunit;
@@ -66,14 +67,7 @@ namespace CdCreator.Tests
 			raw.LoadAddress = 0x6000;
 			layout.ProgramFiles.Add(raw);
 
-			// MainForm.SaveFile and LoadFile.
-			string fileName = TestFiles.Write("layout.jcd", new byte[0]);
-			Stream fileStream = File.Open(fileName, FileMode.Create);
-			new BinaryFormatter().Serialize(fileStream, layout);
-			fileStream.Close();
-			fileStream = File.Open(fileName, FileMode.Open);
-			CdLayout opened = (CdLayout)new BinaryFormatter().Deserialize(fileStream);
-			fileStream.Close();
+			CdLayout opened = SaveAndOpen(layout);
 
 			Assert.Equal(CdLayout.TrackFormatEnum.CDK1, opened.TrackFormat);
 			Assert.Equal(2, opened.AudioTracks.Count);
@@ -96,6 +90,31 @@ namespace CdCreator.Tests
 				Assert.Equal(before.Remarks, after.Remarks);
 			}
 			Assert.Equal("Renamed", ((ProgramFile)opened.ProgramFiles[1]).ProgramName);
+
+			// A file that holds any other type does not open.
+			layout.ProgramFiles.Add(new Version(1, 0));
+			Exception ex = Assert.ThrowsAny<SerializationException>(() => SaveAndOpen(layout));
+			Assert.Equal("A Jaguar CD layout cannot hold System.Version.", ex.Message);
+		}
+
+		/// <summary>MainForm.SaveFile and LoadFile.</summary>
+		static CdLayout SaveAndOpen(CdLayout layout)
+		{
+			string fileName = TestFiles.Write("layout.jcd", new byte[0]);
+			Stream fileStream = File.Open(fileName, FileMode.Create);
+			new BinaryFormatter().Serialize(fileStream, layout);
+			fileStream.Close();
+			fileStream = File.Open(fileName, FileMode.Open);
+			BinaryFormatter converter = new BinaryFormatter();
+			converter.Binder = new CdLayout.LayoutBinder();
+			try
+			{
+				return (CdLayout)converter.Deserialize(fileStream);
+			}
+			finally
+			{
+				fileStream.Close();
+			}
 		}
 
 		[Fact]

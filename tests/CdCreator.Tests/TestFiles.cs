@@ -16,7 +16,7 @@ namespace CdCreator.Tests
 		static readonly string m_folder = Path.Combine(Path.GetTempPath(), "CdCreator.Tests." + Guid.NewGuid().ToString("N"));
 		static int m_count = 0;
 
-		/// <summary>Each file gets a folder of its own: GetRawData leaves its file open.</summary>
+		/// <summary>Each file gets a folder of its own, so names may repeat.</summary>
 		public static string Write(string name, byte[] data)
 		{
 			string folder = Path.Combine(m_folder, (++m_count).ToString());

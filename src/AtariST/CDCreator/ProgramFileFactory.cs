@@ -83,8 +83,14 @@ namespace AtariST.CDCreator
 			long size = fileInfo.Length < 0x48 ? fileInfo.Length : 0x48;
 			byte[] header = new byte[size];
 			FileStream fileStream = fileInfo.OpenRead();
-			fileStream.Read( header, 0, header.Length );
-			fileStream.Close();
+			try
+			{
+				fileStream.Read( header, 0, header.Length );
+			}
+			finally
+			{
+				fileStream.Close();
+			}
 			return header;
 		} //LoadHeader
 	} //ProramFileFactory
