@@ -56,7 +56,7 @@ namespace Atari
 			}
 
 			// set remarks, auto detected flag
-			Remarks = string.Format("Detected as Alcyon absolute executable file.");
+			Remarks = "Detected as Alcyon absolute executable file.";
 			AddressesAutoDetected = true;
 		}
 

@@ -46,7 +46,7 @@ namespace Atari
 			}
 
 			// set remarks, auto detected flag
-			Remarks = string.Format("GEMDOS relocatable file");
+			Remarks = "GEMDOS relocatable file";
 
 			// FillInfo always throws after setting Length and Remarks. Callers get an exception
 			// for every file of this type.

@@ -50,7 +50,7 @@ namespace Atari
 					AddressesAutoDetected = true;
 					break;
 				default:
-					Remarks = string.Format("Detected as raw file.");
+					Remarks = "Detected as raw file.";
 					LoadAddress = 0x4000;
 					RunAddress	= 0x4000;
 					// False marks the 0x4000 addresses as defaults, not values found in the file.

@@ -114,9 +114,7 @@ namespace CdCreator
         /// </summary>
         /// <returns>The exit code.</returns>
         public int ScanBus() {
-            // With no placeholders, string.Format returns "-scanbus" unchanged.
-            string arguments=string.Format("-scanbus");
-            return SendCommand(arguments);
+            return SendCommand("-scanbus");
         }
         
         /// <summary>
