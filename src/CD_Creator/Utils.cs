@@ -30,18 +30,18 @@ namespace CD_Creator
 		{
 			int index;
 
-			string wtb = str;
+			string hex = str;
 
 			// Everything up to and including the first "0x", then the first "$", is dropped, so
 			// "0x1F" parses as 31.
-			index = wtb.IndexOf("0x");
-			if( index >= 0)wtb = wtb.Remove(0, index+2);
-			index = wtb.IndexOf("$");
-			if( index >= 0)wtb = wtb.Remove(0, index+1);
+			index = hex.IndexOf("0x");
+			if( index >= 0)hex = hex.Remove(0, index+2);
+			index = hex.IndexOf("$");
+			if( index >= 0)hex = hex.Remove(0, index+1);
 
 			try
 			{
-				return uint.Parse(wtb , NumberStyles.HexNumber);
+				return uint.Parse(hex , NumberStyles.HexNumber);
 			}
 			catch(Exception)
 			{
@@ -66,14 +66,14 @@ namespace CD_Creator
 		{
 			byte[] ret = new byte[4];
 
-			ushort ubyte;
+			ushort word;
 
-			ubyte = (ushort)(data/65536);
-			ret[0] = (byte)(ubyte/256);
-			ret[1] = (byte)(ubyte%256);
-			ubyte = (ushort)(data%65536);
-			ret[2] = (byte)(ubyte/256);
-			ret[3] = (byte)(ubyte%256);
+			word = (ushort)(data/65536);
+			ret[0] = (byte)(word/256);
+			ret[1] = (byte)(word%256);
+			word = (ushort)(data%65536);
+			ret[2] = (byte)(word/256);
+			ret[3] = (byte)(word%256);
 
 			return ret;
 		}

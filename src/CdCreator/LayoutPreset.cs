@@ -141,8 +141,8 @@ namespace CdCreator {
             // The array keeps the order of the lines in the file.
             LayoutPreset[] res = new LayoutPreset[presets.Count];
             int c=0;
-            foreach (LayoutPreset s in presets) {
-                res[c++] = s;
+            foreach (LayoutPreset preset in presets) {
+                res[c++] = preset;
             }
             return res;
         }

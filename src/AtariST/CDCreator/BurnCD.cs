@@ -169,7 +169,7 @@ namespace AtariST.CDCreator
 		protected void WriteDataMover( Stream stream, uint destination, uint length, uint start )
 		{
 			// These bytes are written verbatim, then destination, start and length, each 4 bytes.
-			byte[] x =
+			byte[] moverCode =
 				{
 					0x20, 0x39, 0x00, 0x80,
 					0x20, 0x2C, 0x41, 0xF9, 0x00, 0x80,
@@ -179,7 +179,7 @@ namespace AtariST.CDCreator
 					0x20, 0x28, 0x4E, 0x90, 0x60, 0xF6, 
 					0x4E, 0x71
 				};
-			stream.Write( x, 0, x.Length );
+			stream.Write( moverCode, 0, moverCode.Length );
 			stream.Write( Utils.ToBytes( destination ), 0, 4 );
 			stream.Write( Utils.ToBytes( start ), 0, 4 );
 			// The length is sent in 4-byte units plus one: 10 gives 3, and 8 also gives 3.
