@@ -23,7 +23,7 @@ namespace CD_Creator
 		static public string ByteLengthToTime(int length)
 		{
 			// Divides by 176400 bytes per second, so 352800 bytes gives "2 seconds".
-			return ((double)length/(44100.0*4.0)).ToString()+" seconds";
+			return (length/(44100.0*4.0)).ToString()+" seconds";
 		}
 
 		static public uint ParseHex(string str)

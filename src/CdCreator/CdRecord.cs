@@ -372,7 +372,7 @@ namespace CdCreator
             /// </summary>
             /// <returns>The device id and description.</returns>
             public override string ToString() {
-                return (string.Format("{0} - {1}", m_device, m_description));
+                return string.Format("{0} - {1}", m_device, m_description);
             }
         }
     }

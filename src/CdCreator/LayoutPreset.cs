@@ -126,7 +126,7 @@ namespace CdCreator {
                                 // loads as an unknown format. int.Parse and bool.Parse accept
                                 // surrounding spaces, but a non-numeric or non-boolean value throws
                                 // FormatException out of LoadPresets.
-                                p.TrackFormat=(CdLayout.TrackFormatEnum) int.Parse((values[3]));
+                                p.TrackFormat=(CdLayout.TrackFormatEnum) int.Parse(values[3]);
                                 p.MayEdit = bool.Parse(values[4]);
 
                                 presets.Add(p);
